@@ -17,6 +17,7 @@ public class FinishGameplaySectionTrigger : MonoBehaviour
             Character[] characters = other.GetComponentsInParent<Character>();
             if (characters.Length > 0)
             {
+                visited = true;
                 gameplaySection.SetCharacterWhoEnteredTheFinishTrigger(characters[0].GetPlayerNumber());
                 // Finish gameplay section
                 GameManager.FinishGameplaySection();

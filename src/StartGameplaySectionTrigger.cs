@@ -6,10 +6,6 @@ public class StartGameplaySectionTrigger : MonoBehaviour
 
     private bool visited;
 
-    /// <summary>
-    /// Raised for every character collider that enters, so StartGameplaySection may be called more
-    /// than once.
-    /// </summary>
     private void OnTriggerEnter(Collider other)
     {
         if (!visited)
@@ -17,6 +13,7 @@ public class StartGameplaySectionTrigger : MonoBehaviour
             // Check if the triggerer is a character and has not been used already
             if (other.GetComponentsInParent<Character>().Length > 0)
             {
+                visited = true;
                 GameManager.StartGameplaySection(gameplaySection);
             }
         }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.Playables;
 
 /// <summary>
 /// Section whose turrets fire only while it is running, and whose winner is the first character to
