@@ -12,10 +12,9 @@ namespace UnityEngine
 
     public class Object
     {
-        private string objectName;
         internal bool destroyed;
 
-        public virtual string name { get => objectName; set => objectName = value; }
+        public string name { get; set; }
 
         internal static bool Alive(Object o) => !ReferenceEquals(o, null) && !o.destroyed;
 
@@ -131,7 +130,6 @@ namespace UnityEngine
     {
         public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
-        public override string name { get => gameObject.name; set => gameObject.name = value; }
 
         public bool CompareTag(string tag) => gameObject.CompareTag(tag);
         public T GetComponent<T>() => gameObject.GetComponent<T>();
