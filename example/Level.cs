@@ -186,8 +186,10 @@ public partial class Level
         foreach ((string name, object value) in fields)
         {
             System.Type type = typeof(T);
-            while (type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null) type = type.BaseType;
-            type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(component, value);
+            FieldInfo field;
+            // A private field is found on the class that declares it
+            while ((field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) == null) type = type.BaseType;
+            field.SetValue(component, value);
         }
         return component;
     }

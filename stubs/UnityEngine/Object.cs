@@ -49,8 +49,7 @@ namespace UnityEngine
         // There is no scene loading here, so every object already outlives its scene
         public static void DontDestroyOnLoad(Object target) { }
 
-        public static T[] FindObjectsOfType<T>() where T : Object =>
-            Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
+        public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindAll<T>().ToArray();
     }
 
     public sealed class GameObject : Object

@@ -21,7 +21,7 @@ public class JobTests
         foreach (string command in commands) level.Run(command);
     }
 
-    private static PlayerMovementController[] Players => Object.FindObjectsOfType<PlayerMovementController>();
+    private static PlayerMovementController[] Players => All<PlayerMovementController>();
     private static T[] All<T>() where T : Object => Object.FindObjectsOfType<T>();
     private static PlayerManager Seats => All<PlayerManager>().Single();
     private Vector3 At(int player) => level.Player(player).transform.position;
