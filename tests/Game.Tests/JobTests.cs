@@ -165,6 +165,8 @@ public class JobTests
 
         Run("enter p1 TurretFinish", "enter p0 TurretFinish", "step 120");
         Assert.False(level.Find("TurretWalls").activeSelf);
+        // The later finisher does not take the win over
+        Assert.Equal(1, level.Find("TurretSection").GetComponent<TurretGameplaySection>().GetWinnerPlayerNumber());
         Assert.Equal(0.4f, Beer(1), 2);
         Assert.Equal(0.6f, Beer(0), 2);
     }
